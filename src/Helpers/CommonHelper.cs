@@ -33,14 +33,13 @@ namespace RebellionCreateKingdom.Helpers
         private static readonly Random Random = new Random();
 
         /// <summary>
-        /// Returns true when a draw from 0 to 99 is at most rate. A rate of 0 still succeeds one
-        /// time in 100, and any rate of 99 or more always succeeds; rate 30 gives 31 chances in
-        /// 100.
+        /// Returns true when a draw from 0 to 99 is below rate, so a rate of N succeeds N times in
+        /// 100: 0 never, 100 always.
         /// </summary>
         static bool IsRandom(int rate)
         {
             var r = Random.Next(0, 100);
-            return rate >= r;
+            return rate > r;
         }
     }
 }
