@@ -119,7 +119,7 @@ namespace RebellionCreateKingdom.Behaviors
         {
             // The kingdom is looked up again by id because it may have been destroyed before the
             // player answered; then no clans are added.
-            var kingdom = Kingdom.All.FirstOrDefault(k => k.StringId == kingdomData.KingdomId);
+            var kingdom = Kingdom.All.FirstOrDefault(k => k.StringId == kingdomData.KingdomId && !k.IsEliminated);
             if (kingdom != null)
             {
                 kingdom.ChangeKingdomName(new TextObject(name), new TextObject(name));
