@@ -30,7 +30,7 @@ namespace Example
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             {
                 var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                string argument = words.Length > 1 ? words[1] : null;
+                string argument = string.Join(" ", words.Skip(1));
                 switch (words.FirstOrDefault())
                 {
                     case null:
