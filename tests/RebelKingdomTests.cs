@@ -50,6 +50,8 @@ namespace Tests
             Assert.Equal(new[] { "狮心家族", "银枪家族", "红鹰家族" }.Take(newClans), clans.Select(c => c.Name.ToString()));
             Assert.Same(clans[0], kingdom.RulingClan);
             Assert.Equal("戈德弗里", clans[0].Leader.Name.ToString());
+            Assert.Equal("自由瓦兰迪亚的开国领袖。", clans[0].Leader.EncyclopediaText.ToString());
+            Assert.Equal("骑士出身的瓦兰迪亚家族。", clans[0].EncyclopediaText.ToString());
             Assert.True(clans[1].Leader.IsFemale);
             Assert.All(clans, c =>
             {

@@ -18,19 +18,17 @@ namespace Tests
     // The module is loaded once per run through the example, its settings kept in a folder of the run's own.
     internal static class TestGame
     {
-        private static string _menuAtLoad;
-        private static readonly Lazy<Module> Loaded = new(() =>
+        private static readonly Lazy<(Module Module, string Menu)> Loaded = new(() =>
         {
             FluentGlobalSettings.RootFolder = Path.Combine(Path.GetTempPath(), "rebellion-tests-" + Guid.NewGuid());
             var module = Program.LoadModule();
-            _menuAtLoad = Output(() => OptionsScreen.Show(Console.Out));
-            return module;
+            return (module, Output(() => OptionsScreen.Show(Console.Out)));
         });
 
-        public static Module Module => Loaded.Value;
+        public static Module Module => Loaded.Value.Module;
 
         // The options screen as it was on the first start.
-        public static string MenuAtLoad => Module == null ? null : _menuAtLoad;
+        public static string MenuAtLoad => Loaded.Value.Menu;
 
         // A new campaign on the example's world, with the mod's defaults, the rates on and all at 0, at most 15 rebellions.
         public static Campaign NewCampaign()
