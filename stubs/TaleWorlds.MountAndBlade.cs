@@ -109,7 +109,8 @@ namespace TaleWorlds.MountAndBlade
                 campaignStarter.AddBehavior(new RebellionsCampaignBehavior());
                 starter = campaignStarter;
             }
-            SubModules.ForEach(s => s.OnGameStart(new Game(gameType), starter));
+            var game = new Game(gameType);
+            SubModules.ForEach(s => s.OnGameStart(game, starter));
             return starter;
         }
 
