@@ -88,8 +88,10 @@ namespace Example
                 Console.WriteLine($"Clan {clan.Name} [{clan.StringId}] kingdom: {clan.Kingdom?.Name.ToString() ?? "none"}{(clan.IsRebelClan ? ", rebels" : "")}" +
                     $"{(clan.IsClanTypeMercenary ? ", mercenaries" : "")}, renown {clan.Renown}, banner icon {clan.Banner.IconMeshId}; settlements: {string.Join(", ", clan.Settlements.Select(s => s.Name))}");
                 foreach (var hero in clan.Heroes)
-                    Console.WriteLine($"  {hero.Name} ({(hero.IsFemale ? "female" : "male")}, {hero.Gold} gold) {string.Join(" ", hero.HeroDeveloper.Skills.Select(s => $"{s.Key} {s.Value}"))}");
+                    Console.WriteLine($"  {hero.Name} ({(hero.IsFemale ? "female" : "male")}, {hero.Gold} gold{(hero.PartyBelongedTo is { } party ? $", party in {party.CurrentSettlement?.Name.ToString() ?? "the field"}" : "")}) " +
+                        string.Join(" ", hero.HeroDeveloper.Skills.Select(s => $"{s.Key} {s.Value}")));
             }
+            Console.WriteLine($"Parties without a leader: {Campaign.Current.MobileParties.Count(p => p.LeaderHero == null)}");
         }
     }
 

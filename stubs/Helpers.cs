@@ -9,7 +9,14 @@ namespace Helpers
 {
     public static class MobilePartyHelper
     {
-        public static MobileParty SpawnLordParty(Hero hero, Settlement spawnSettlement) => new() { LeaderHero = hero };
+        // A new party led by the hero; a party the hero led before is left without its leader.
+        public static MobileParty SpawnLordParty(Hero hero, Settlement spawnSettlement)
+        {
+            if (hero.PartyBelongedTo != null) hero.PartyBelongedTo.LeaderHero = null;
+            hero.PartyBelongedTo = new MobileParty { LeaderHero = hero };
+            Campaign.Current.MobileParties.Add(hero.PartyBelongedTo);
+            return hero.PartyBelongedTo;
+        }
     }
 
     public static class FactionHelper

@@ -33,6 +33,7 @@ namespace TaleWorlds.CampaignSystem
         internal readonly List<Kingdom> Kingdoms = new();
         internal readonly List<Clan> Clans = new();
         internal readonly List<Settlement> Settlements = new();
+        public List<MobileParty> MobileParties { get; } = new();
         internal readonly HashSet<(IFaction, IFaction)> Wars = new();
 
         public Campaign() => Current = this;
@@ -297,6 +298,7 @@ namespace TaleWorlds.CampaignSystem
         public int Age { get; }
         public int Gold { get; private set; }
         public CharacterStates HeroState { get; private set; }
+        public MobileParty PartyBelongedTo { get; internal set; }
         public HeroDeveloper HeroDeveloper { get; } = new();
         public TextObject EncyclopediaText { get; private set; }
         public IFaction MapFaction => Clan?.MapFaction;

@@ -114,9 +114,11 @@ namespace TaleWorlds.MountAndBlade
             return starter;
         }
 
-        // A new campaign on a new world; given a save, the behaviours read it back instead of starting a new game.
+        // A new campaign on a new world; given a save, the behaviours read it back instead of starting a new game. From a
+        // running campaign the player goes back to the main menu first.
         public Campaign NewCampaign(CampaignDataStore save = null)
         {
+            if (Campaign.Current != null) SubModules.ForEach(s => s.OnBeforeInitialModuleScreenSetAsRoot());
             var campaign = new Campaign();
             var starter = (CampaignGameStarter)StartGame(campaign);
             campaign.Behaviors.AddRange(starter.CampaignBehaviors);

@@ -27,7 +27,7 @@ namespace Tests
         }
 
         [Fact]
-        public void OptionsMenuStartsWithTheDefaultsKeepsSavedValuesAndResetsWhenFirstRunIsUnchecked()
+        public void OptionsMenuStartsWithTheDefaultsKeepsSavedValuesAndResetsOnARestartWhenFirstRunIsUnchecked()
         {
             var menu = TestGame.MenuAtLoad;
             Assert.StartsWith("叛军建国 1.0.4", menu);
@@ -36,15 +36,16 @@ namespace Tests
                          "RebellionMaxCount = 5 (0-15)", "RebellionClanLevel = 5 (0-6)", "RebellionClanCount = 3 (0-5)", "RebellionHeroCount = 5 (0-8)", "RebellionHeroSkill = 150 (100-500)" })
                 Assert.Contains(line, menu);
 
-            var settings = RebellionSetting.Instance;
             OptionsScreen.Change("PlayerRebellionRate", "30");
-            settings.PlayerFactionRebellionRate = 0;
-            settings.Settings();
+            RebellionSetting.Instance.PlayerFactionRebellionRate = 0;
+            var settings = TestGame.Restart();
             Assert.Equal(30, settings.PlayerFactionRebellionRate);
 
             OptionsScreen.Change("RebellionRateEnable", "true");
             OptionsScreen.Change("firstRun", "false");
-            settings.Settings();
+            TestGame.Module.NewCampaign();
+            Assert.Equal(30, settings.PlayerFactionRebellionRate);
+            settings = TestGame.Restart();
             Assert.Equal(1, settings.PlayerFactionRebellionRate);
             Assert.True(settings.FirstRunDone);
             Assert.True(settings.EnableRebellionRate);

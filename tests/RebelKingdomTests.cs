@@ -58,8 +58,10 @@ namespace Tests
                 Assert.Equal(6, c.Heroes.Count);
                 Assert.Equal(2350, c.Renown);
                 Assert.Equal(50000, c.Leader.Gold);
+                Assert.Same(town, c.Leader.PartyBelongedTo.CurrentSettlement);
                 Assert.All(c.Heroes.SelectMany(h => h.HeroDeveloper.Skills.Values), s => Assert.InRange(s, 100, 199));
             });
+            Assert.All(Campaign.Current.MobileParties, p => Assert.NotNull(p.LeaderHero));
         }
 
         [Fact]

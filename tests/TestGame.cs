@@ -30,6 +30,14 @@ namespace Tests
         // The options screen as it was on the first start.
         public static string MenuAtLoad => Loaded.Value.Menu;
 
+        // A restart of the game: the mod's settings are built anew and read back from their file.
+        public static RebellionSetting Restart()
+        {
+            typeof(RebellionSetting).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            RebellionSetting.Instance.Settings();
+            return RebellionSetting.Instance;
+        }
+
         // A new campaign on the example's world, with the mod's defaults, the rates on and all at 0, at most 15 rebellions.
         public static Campaign NewCampaign()
         {

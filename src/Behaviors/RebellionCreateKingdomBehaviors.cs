@@ -35,9 +35,8 @@ namespace RebellionCreateKingdom.Behaviors
         }
         private void OnClanDestroyed(Clan destroyedClan)
         {
-            // The counter never goes below zero, even if the rebel clan was already uncounted when
-            // the kingdom was founded.
-            if (destroyedClan.IsRebelClan && RebellionsManager.RebellionClanNumber > 0)
+            // A rebel clan in a kingdom was uncounted when it founded the kingdom.
+            if (destroyedClan.IsRebelClan && destroyedClan.Kingdom == null && RebellionsManager.RebellionClanNumber > 0)
             {
                 RebellionsManager.RebellionClanNumber--;
             }

@@ -97,9 +97,9 @@ namespace RebellionCreateKingdom.Helpers
                 }
             }
 
-            // A second party is spawned for the leader and placed in the settlement. Its AI is
-            // paused for 5 hours, so it does not leave at once.
-            MobileParty mobileParty = MobilePartyHelper.SpawnLordParty(rebelHeroes[0], settlement);
+            // The leader's party is placed in the settlement. Its AI is paused for 5 hours, so it
+            // does not leave at once.
+            MobileParty mobileParty = rebelHeroes[0].PartyBelongedTo;
             EnterSettlementAction.ApplyForParty(mobileParty, settlement);
             mobileParty.Ai.DisableForHours(5);
 

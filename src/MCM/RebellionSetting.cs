@@ -44,6 +44,8 @@ namespace RebellionCreateKingdom.MCM
         /// </summary>
         public void Settings()
         {
+            // Built once per session; returning to the main menu runs the hook again.
+            if (_globalSettings != null) return;
             var builder = RebellionMenu.CreateBaseSettingsBuilder(RebellionText.ModId, RebellionText.ModName.ToString());
             RebellionMenu.AddDefaultSetting(builder);
             RebellionMenu.AddRebellionRateSetting(builder);
