@@ -68,7 +68,7 @@ namespace RebellionCreateKingdom.Helpers
             }
 
             //新しいクランのアイコンは頻度が低いものに一定確率でランダム変更
-            var iconId = GetClanIdForNewRebelClan(settlement.Culture);
+            var iconId = GetIconIdForNewRebelClan(settlement.Culture);
             // The icon is picked before the clan is created, because the clan takes it at
             // creation.
             var clan = CreateSettlementRebelClan(clanMessage.Name, clanMessage.Info, settlement, rebelHeroes[0], iconId);
@@ -115,12 +115,12 @@ namespace RebellionCreateKingdom.Helpers
         {
             // The clan id joins the settlement id and the owner's name. A second revolt led by a
             // hero with the same name in the same settlement gives the same id.
-            Clan clan4 = Clan.CreateClan($"{settlement.StringId}_rebel_clan_{owner.Name}", settlement, owner, settlement.MapFaction, settlement.Culture, new TextObject(clanName), Campaign.Current.Models.ClanTierModel.RebelClanStartingTier, iconMeshId);
+            Clan clan = Clan.CreateClan($"{settlement.StringId}_rebel_clan_{owner.Name}", settlement, owner, settlement.MapFaction, settlement.Culture, new TextObject(clanName), Campaign.Current.Models.ClanTierModel.RebelClanStartingTier, iconMeshId);
             // The flag is cleared straight after creation, so KingdomHelper later picks the
             // warlord text over the rebel text.
-            clan4.IsRebelClan = false;
-            SetEncyclopediaText(clan4, new TextObject(info));
-            return clan4;
+            clan.IsRebelClan = false;
+            SetEncyclopediaText(clan, new TextObject(info));
+            return clan;
         }
 
         /// <summary>
@@ -132,33 +132,31 @@ namespace RebellionCreateKingdom.Helpers
 
             // The setter is reached by reflection. When the property is not found, the text is
             // left as it was, and no error is raised.
-            PropertyInfo field = clanType.GetProperty("EncyclopediaText", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+            PropertyInfo property = clanType.GetProperty("EncyclopediaText", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
 
-            if (field != null)
+            if (property != null)
             {
-                field.SetValue(clan, newEncyclopediaText);
+                property.SetValue(clan, newEncyclopediaText);
             }
         }
         /// <summary>
         /// リフレクション使ってEncyclopediaText書き換え
         /// </summary>
-        private static void SetEncyclopediaText(Hero clan, TextObject newEncyclopediaText)
+        private static void SetEncyclopediaText(Hero hero, TextObject newEncyclopediaText)
         {
-            var clanType = typeof(Hero);
+            var heroType = typeof(Hero);
 
-            PropertyInfo field = clanType.GetProperty("EncyclopediaText", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+            PropertyInfo property = heroType.GetProperty("EncyclopediaText", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
 
-            if (field != null)
+            if (property != null)
             {
-                field.SetValue(clan, newEncyclopediaText);
+                property.SetValue(hero, newEncyclopediaText);
             }
         }
 
         private static Hero CreateRebelLeader(CharacterObject templateCharacter, Settlement settlement)
         {
-            var hero = CreateRebelHero(templateCharacter, settlement);
-
-            return hero;
+            return CreateRebelHero(templateCharacter, settlement);
         }
 
         private static Hero CreateRebelSupporterHero(CharacterObject templateCharacter, Settlement settlement)
@@ -191,7 +189,7 @@ namespace RebellionCreateKingdom.Helpers
         /// <summary>
         /// 新しいクランのアイコンは頻度が低いものに一定確率でランダム変更
         /// </summary>
-        private static int GetClanIdForNewRebelClan(CultureObject culture)
+        private static int GetIconIdForNewRebelClan(CultureObject culture)
         {
             // int.MaxValue marks the case where nothing was picked. That happens only when the
             // culture has no possible icons, because any icon found has a count below
@@ -231,14 +229,14 @@ namespace RebellionCreateKingdom.Helpers
             {
                 // Fallback search across every culture's counts. The icon it finds is then counted
                 // under the current culture as well.
-                foreach (var key in CustomerCultureIconIdAndFrequencies)
+                foreach (var cultureIconIdAndFrequencies in CustomerCultureIconIdAndFrequencies)
                 {
-                    foreach (var keyValue in key.Value)
+                    foreach (var iconIdAndFrequency in cultureIconIdAndFrequencies.Value)
                     {
-                        if (keyValue.Value < minIconIdFrequency)
+                        if (iconIdAndFrequency.Value < minIconIdFrequency)
                         {
-                            iconId = keyValue.Key;
-                            minIconIdFrequency = keyValue.Value;
+                            iconId = iconIdAndFrequency.Key;
+                            minIconIdFrequency = iconIdAndFrequency.Value;
                         }
                     }
                 }
