@@ -20,10 +20,10 @@ namespace RebellionCreateKingdom.Behaviors
     {
         public override void RegisterEvents()
         {
-            CampaignEvents.OnNewGameCreatedEvent.AddNonSerializedListener(this, new Action<CampaignGameStarter>(this.InitGame));
-            CampaignEvents.RebelliousClanDisbandedAtSettlement.AddNonSerializedListener(this, new Action<Settlement, Clan>(this.OnRebellionCreateKingdom));
+            CampaignEvents.OnNewGameCreatedEvent.AddNonSerializedListener(this, InitGame);
+            CampaignEvents.RebelliousClanDisbandedAtSettlement.AddNonSerializedListener(this, OnRebellionCreateKingdom);
             CampaignEvents.DailyTickEvent.AddNonSerializedListener(this, OnDailyDestroyKingdoms);
-            CampaignEvents.OnClanDestroyedEvent.AddNonSerializedListener(this, new Action<Clan>(this.OnClanDestroyed));
+            CampaignEvents.OnClanDestroyedEvent.AddNonSerializedListener(this, OnClanDestroyed);
         }
         private void InitGame(CampaignGameStarter campaignGameStarter)
         {
@@ -85,8 +85,8 @@ namespace RebellionCreateKingdom.Behaviors
             KingdomData kingdomData = new()
             {
                 KingdomId = rebelliousClan.StringId + "_" + settlement.StringId,
-                KingdomName = new TextObject(kingdomMessage.Name, null),
-                KingdomDetail = new TextObject(kingdomMessage.Info, null),
+                KingdomName = new TextObject(kingdomMessage.Name),
+                KingdomDetail = new TextObject(kingdomMessage.Info),
                 Culture = rebelliousClan.Culture,
                 FounderClan = rebelliousClan,
                 Settlement = settlement,
@@ -111,7 +111,7 @@ namespace RebellionCreateKingdom.Behaviors
         {
             // Time stops so the campaign does not advance while the name inquiry is open.
             Campaign.Current.TimeControlMode = CampaignTimeControlMode.Stop;
-            InformationManager.ShowTextInquiry(new TextInquiryData(RebellionText.InputKingdomName.ToString(), kingdomData.KingdomName.ToString(), true, false, GameTexts.FindText("str_done", null).ToString(), null, name => ChangeKingdomName(name, kingdomData, kingdomMessage), null), true, false);
+            InformationManager.ShowTextInquiry(new TextInquiryData(RebellionText.InputKingdomName.ToString(), kingdomData.KingdomName.ToString(), true, false, GameTexts.FindText("str_done").ToString(), null, name => ChangeKingdomName(name, kingdomData, kingdomMessage), null), true, false);
         }
 
         private void ChangeKingdomName(string name, KingdomData kingdomData, KingdomMessage kingdomMessage)
