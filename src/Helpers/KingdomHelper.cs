@@ -61,7 +61,7 @@ namespace RebellionCreateKingdom.Helpers
             {
                 // The ruler title is taken from the first kingdom of the same culture; when none
                 // exists it is left empty.
-                var k = Kingdom.All.FirstOrDefault((Kingdom x) => x.Culture == culture);
+                var k = Kingdom.All.FirstOrDefault(x => x.Culture == culture);
                 encyclopediaRulerTitle = (k != null) ? k.EncyclopediaRulerTitle : new TextObject("");
             }
 
