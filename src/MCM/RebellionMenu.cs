@@ -34,11 +34,11 @@ namespace RebellionCreateKingdom.MCM
         {
             // Rates are whole percents from 0 to 100.
             builder.CreateGroup(RebellionText.RebellionRate.ToString(), groupBuilder => groupBuilder.AddInteger("PlayerRebellionRate", RebellionText.PlayerRebellionRate.ToString(), 0, 100,
-                new ProxyRef<int>(() => RebellionSetting.Instance.PlayerFactionRebellionRate, o => RebellionSetting.Instance.PlayerFactionRebellionRate = o), boolBuilder => boolBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
+                new ProxyRef<int>(() => RebellionSetting.Instance.PlayerFactionRebellionRate, o => RebellionSetting.Instance.PlayerFactionRebellionRate = o), integerBuilder => integerBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
                 .AddInteger("FriendlyRebellionRate", RebellionText.FriendlyRebellionRate.ToString(), 0, 100,
-                    new ProxyRef<int>(() => RebellionSetting.Instance.FriendlyFactionRebellionRate, o => RebellionSetting.Instance.FriendlyFactionRebellionRate = o), boolBuilder => boolBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
+                    new ProxyRef<int>(() => RebellionSetting.Instance.FriendlyFactionRebellionRate, o => RebellionSetting.Instance.FriendlyFactionRebellionRate = o), integerBuilder => integerBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
                 .AddInteger("EnemyRebellionRate", RebellionText.EnemyRebellionRate.ToString(), 0, 100,
-                    new ProxyRef<int>(() => RebellionSetting.Instance.EnemyFactionRebellionRate, o => RebellionSetting.Instance.EnemyFactionRebellionRate = o), boolBuilder => boolBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
+                    new ProxyRef<int>(() => RebellionSetting.Instance.EnemyFactionRebellionRate, o => RebellionSetting.Instance.EnemyFactionRebellionRate = o), integerBuilder => integerBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
                 .AddBool("CustomerKingdomName", RebellionText.CustomerKingdomName.ToString(),
                     new ProxyRef<bool>(() => RebellionSetting.Instance.EnableCustomKingdomName, o => RebellionSetting.Instance.EnableCustomKingdomName = o), boolBuilder => boolBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
                 .AddToggle("RebellionRateEnable", "RebellionRateEnable",
@@ -50,15 +50,15 @@ namespace RebellionCreateKingdom.MCM
             // Ranges: max count 0-15, clan level 0-6, extra clans 0-5, heroes per clan 0-8, hero
             // skill 100-500.
             builder.CreateGroup(RebellionText.RebellionProperty.ToString(), groupBuilder => groupBuilder.AddInteger("RebellionMaxCount", RebellionText.RebellionMaxCount.ToString(), 0, 15,
-                        new ProxyRef<int>(() => RebellionSetting.Instance.RebellionMaxCount, o => RebellionSetting.Instance.RebellionMaxCount = o), boolBuilder => boolBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
+                        new ProxyRef<int>(() => RebellionSetting.Instance.RebellionMaxCount, o => RebellionSetting.Instance.RebellionMaxCount = o), integerBuilder => integerBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
                     .AddInteger("RebellionClanLevel", RebellionText.RebellionClanLevel.ToString(), 0, 6,
-                        new ProxyRef<int>(() => RebellionSetting.Instance.RebellionClanLevel, o => RebellionSetting.Instance.RebellionClanLevel = o), boolBuilder => boolBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
+                        new ProxyRef<int>(() => RebellionSetting.Instance.RebellionClanLevel, o => RebellionSetting.Instance.RebellionClanLevel = o), integerBuilder => integerBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
                     .AddInteger("RebellionClanCount", RebellionText.RebellionKingdomClanCount.ToString(), 0, 5,
-                        new ProxyRef<int>(() => RebellionSetting.Instance.RebellionClanCount, o => RebellionSetting.Instance.RebellionClanCount = o), boolBuilder => boolBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
+                        new ProxyRef<int>(() => RebellionSetting.Instance.RebellionClanCount, o => RebellionSetting.Instance.RebellionClanCount = o), integerBuilder => integerBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
                     .AddInteger("RebellionHeroCount", RebellionText.RebellionKingdomHeroCount.ToString(), 0, 8,
-                        new ProxyRef<int>(() => RebellionSetting.Instance.RebellionHeroCount, o => RebellionSetting.Instance.RebellionHeroCount = o), boolBuilder => boolBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
+                        new ProxyRef<int>(() => RebellionSetting.Instance.RebellionHeroCount, o => RebellionSetting.Instance.RebellionHeroCount = o), integerBuilder => integerBuilder.SetRequireRestart(false).SetOrder(orderIndex++))
                     .AddInteger("RebellionHeroSkill", RebellionText.RebellionKingdomHeroSkill.ToString(), 100, 500,
-                        new ProxyRef<int>(() => RebellionSetting.Instance.RebellionHeroSkill, o => RebellionSetting.Instance.RebellionHeroSkill = o), boolBuilder => boolBuilder.SetRequireRestart(false).SetOrder(orderIndex++)).SetGroupOrder(_groupIndex++));
+                        new ProxyRef<int>(() => RebellionSetting.Instance.RebellionHeroSkill, o => RebellionSetting.Instance.RebellionHeroSkill = o), integerBuilder => integerBuilder.SetRequireRestart(false).SetOrder(orderIndex++)).SetGroupOrder(_groupIndex++));
         }
     }
 }
